@@ -35,6 +35,10 @@ check $? "short URL is marked Recived with its body whole"
 [[ $out == *"$(printf '\t %s/short.txt Every 200 Ms\nRecived  %s/long.txt Every 300 Ms\n\n\t%s...' "$url" "$url" "${long:0:80}")"$'\n'* ]]
 check $? "long URL is marked Recived with its body cut to 80 characters and ..."
 
+printf '200 %s/missing.txt\n300 %s/short.txt\n' "$url" "$url" | run 4
+[ $? = 124 ] && grep -qF "Recived  $url/short.txt" "$tmp/out" && [ "$(grep -c 'GET /missing.txt' "$tmp/server.log")" -ge 2 ]
+check $? "a URL that fails (404) stops no job: both keep being pinged"
+
 before=$(grep -c GET "$tmp/server.log")
 : | run 4
 [ $? = 0 ] && grep -qxF "Service Runing :)" "$tmp/out" && [ "$(grep -c GET "$tmp/server.log")" = "$before" ]

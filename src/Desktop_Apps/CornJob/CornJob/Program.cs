@@ -76,8 +76,12 @@ namespace CornJob
             while (true)
             {
                 Thread.Sleep(time);
-                string Response = web_client.DownloadString(url);
-                PrintRequest(i, Response, Urls, Times);
+                try
+                {
+                    string Response = web_client.DownloadString(url);
+                    PrintRequest(i, Response, Urls, Times);
+                }
+                catch (WebException) { }
             }
         }
 
